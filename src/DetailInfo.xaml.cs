@@ -141,7 +141,7 @@ namespace MyGoogleMaps
             CrossExternalMaps.Current.NavigateTo(namadealer, lat, longi, NavigationType.Walking);
         }
 
-        async Task shareTask(object sender, EventArgs e)
+        async void shareTask(object sender, EventArgs e)
         {
             if (!CrossShare.IsSupported)
                 return;

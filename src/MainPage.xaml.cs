@@ -9,6 +9,7 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.GoogleMaps;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
+using Position = Xamarin.Forms.GoogleMaps.Position;
 using Plugin.Messaging;
 using Plugin.ExternalMaps;
 using Plugin.ExternalMaps.Abstractions;
