@@ -41,8 +41,8 @@ namespace Plugin.Geolocator
 {
     public class GeolocatorImplementation
     {
-        public bool IsGeolocationEnabled { get; set; } = true;
-        public Position Position { get; set; } = new Position(-6.175297, 106.827145);
+        public bool IsGeolocationEnabled { get; set; }
+        public Position Position { get; set; }
 
         public async Task<Position> GetPositionAsync(TimeSpan? timeout = null)
         {
@@ -62,7 +62,7 @@ namespace Plugin.Connectivity
 {
     public class ConnectivityImplementation
     {
-        public bool IsConnected { get; set; } = true;
+        public bool IsConnected { get; set; }
     }
 
     public static class CrossConnectivity
