@@ -20,7 +20,7 @@ namespace MyGoogleMaps
     public class Services : NavigationPage
     {
 
-        private string base_url = "https://api.dealers.example:19756/api";
+        private string base_url = Environment.GetEnvironmentVariable("DEALER_API_URL") ?? "https://api.dealers.example:19756/api";
         MapsModels mapsModels = new MapsModels();
         VersionModels versionModels = new VersionModels();
         /// <summary>

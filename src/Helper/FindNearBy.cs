@@ -14,7 +14,7 @@ namespace MyGoogleMaps.Helper
     {
         private readonly NearHttpProvider httpProvider;
         private readonly NearConfig authConfig;
-        private const string GoogleNearbyUrl = "https://maps.googleapis.com/maps/api/place/nearbysearch/json";
+        private static readonly string GoogleNearbyUrl = Environment.GetEnvironmentVariable("PLACES_NEARBY_URL") ?? "https://maps.googleapis.com/maps/api/place/nearbysearch/json";
         Results results = new Results();
         public FindNearBy(string apikey)
         {
