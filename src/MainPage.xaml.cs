@@ -320,7 +320,7 @@ namespace MyGoogleMaps
                         // the map.
                         FLAG_CALL_BACK = false;
 
-                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT), Double.Parse(obj.LNG), obj.NAMA, obj.NO_TELP, obj.NO_TELP, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
+                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT), Double.Parse(obj.LNG), obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
                     };
                     map.Pins.Add(pin);
                     x++;
@@ -342,7 +342,7 @@ namespace MyGoogleMaps
                     {
                         FLAG_CALL_BACK = false;
 
-                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT), Double.Parse(obj.LNG), obj.NAMA, obj.NO_TELP, obj.NO_TELP, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
+                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT), Double.Parse(obj.LNG), obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
                     };
                     map.Pins.Add(pin);
                     x++;
@@ -364,7 +364,7 @@ namespace MyGoogleMaps
                     {
                         FLAG_CALL_BACK = false;
 
-                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT), Double.Parse(obj.LNG), obj.NAMA, obj.NO_TELP, obj.NO_TELP, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
+                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT), Double.Parse(obj.LNG), obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
                     };
                     map.Pins.Add(pin);
                     x++;
@@ -426,8 +426,8 @@ namespace MyGoogleMaps
             var det = e.SelectedItem as DealerDetail;
             var nama = det.NAMA;
 
-            // The row carries no record key, so the record is found again by NAMA. It supplies the
-            // second phone number that the pin handlers do not pass.
+            // The row carries no record key, so the record is found again by NAMA. It supplies both
+            // phone numbers, as the pin handlers pass them.
             foreach (var c in _realm.All<DealerCategoryWS>().Where(c => c.NAMA == nama)){
                 var lat = Double.Parse(c.LAT);
                 var lng = Double.Parse(c.LNG);
