@@ -71,6 +71,12 @@ public class Phone : IDisposable
         lock (log) return log.ToString(start, log.Length - start);
     }
 
+    /// <summary>All that was printed since the start.</summary>
+    public string Printed
+    {
+        get { lock (log) return log.ToString(); }
+    }
+
     public void Dispose()
     {
         MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
@@ -203,7 +209,7 @@ public class Phone : IDisposable
                     var cell = (ViewCell)list.ItemTemplate.CreateContent();
                     cell.BindingContext = item;
                     var texts = Find<Label>(cell.View).Where(l => l.IsVisible).Select(l => l.Text);
-                    screen.AppendLine($"row {row++}: {string.Join(" | ", texts)}");
+                    screen.AppendLine($"row {row++}: {string.Join(" | ", texts)}{(item == list.SelectedItem ? " (selected)" : "")}");
                 }
             }
         }
