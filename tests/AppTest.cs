@@ -6,7 +6,7 @@ using Xunit;
 
 public abstract class AppTest : IDisposable
 {
-    static readonly string Url = StartServer();
+    protected static readonly string Url = StartServer();
     readonly List<Phone.Phone> phones = new();
     protected readonly string Store = Directory.CreateTempSubdirectory().FullName;
 

@@ -1,6 +1,7 @@
 // Part of the start (stubs/Phone): the phone's main thread. The app's work, Device.BeginInvokeOnMainThread
 // and the continuations of its awaits run here one at a time, as on a phone.
 using System.Collections.Concurrent;
+using System.Diagnostics;
 
 namespace Phone;
 
@@ -21,11 +22,24 @@ public class MainThread : SynchronizationContext
             {
                 try { if (!stopped) work(); }
                 catch (Exception e) { crash(e); }
-                Interlocked.Exchange(ref lastWork, Environment.TickCount64);
-                Interlocked.Decrement(ref pending);
+                Done();
             }
         }) { IsBackground = true };
         thread.Start();
+        // A web request in flight counts as work still to come.
+        ActivitySource.AddActivityListener(new ActivityListener
+        {
+            ShouldListenTo = source => source.Name == "System.Net.Http",
+            Sample = (ref ActivityCreationOptions<ActivityContext> _) => ActivitySamplingResult.PropagationData,
+            ActivityStarted = _ => Interlocked.Increment(ref pending),
+            ActivityStopped = _ => Done(),
+        });
+    }
+
+    void Done()
+    {
+        Interlocked.Exchange(ref lastWork, Environment.TickCount64);
+        Interlocked.Decrement(ref pending);
     }
 
     public bool IsCurrent => Thread.CurrentThread == thread;
