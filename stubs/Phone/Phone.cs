@@ -32,6 +32,7 @@ public class Phone : IDisposable
     {
         foreach (var command in new[] { "gps on", "net on", "at -6.175297 106.827145" }.Concat(device))
             SetDevice(command.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+        PopupNavigation.PopupStack.Clear();
         main = new MainThread(e => Print("crash: " + e));
         main.Send(_ =>
         {
