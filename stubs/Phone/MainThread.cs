@@ -9,6 +9,7 @@ public class MainThread : SynchronizationContext
 {
     readonly BlockingCollection<Action> queue = new();
     readonly Thread thread;
+    readonly ActivityListener requests;
     volatile bool stopped;
     int pending;
     long lastWork = Environment.TickCount64;
@@ -27,13 +28,14 @@ public class MainThread : SynchronizationContext
         }) { IsBackground = true };
         thread.Start();
         // A web request in flight counts as work still to come.
-        ActivitySource.AddActivityListener(new ActivityListener
+        requests = new ActivityListener
         {
             ShouldListenTo = source => source.Name == "System.Net.Http",
             Sample = (ref ActivityCreationOptions<ActivityContext> _) => ActivitySamplingResult.PropagationData,
             ActivityStarted = _ => Interlocked.Increment(ref pending),
             ActivityStopped = _ => Done(),
-        });
+        };
+        ActivitySource.AddActivityListener(requests);
     }
 
     void Done()
@@ -67,5 +69,9 @@ public class MainThread : SynchronizationContext
             Thread.Sleep(20);
     }
 
-    public void Stop() => stopped = true;
+    public void Stop()
+    {
+        stopped = true;
+        requests.Dispose();
+    }
 }
