@@ -97,19 +97,20 @@ namespace MyGoogleMaps
             FindNearBy nearBy = new FindNearBy("YOUR_GOOGLE_PLACES_API_KEY");
             Results Result = await nearBy.GetNearBy("gas_station", positionLat, positionLong);
 
-            // One resource stream is shared as the icon for every pin.
-            var stream = typeof(MainPage).GetTypeInfo().Assembly.GetManifestResourceStream("MyGoogleMaps.gasstation.png");
             int Count = 0;
             allListGS.Clear();
 
             if (Result.results.Count() == 0)
             {
+                await this.Navigation.RemovePopupPageAsync(loadingPageMaps, true);
                 await DisplayAlert("Info", "Pom Bensin terdekat tidak ditemukan" + Result.results.Count(), "OK");
             }
             else
             {
                 foreach (var item in Result.results)
                 {
+                    // Each pin gets a resource stream of its own as its icon.
+                    var stream = typeof(MainPage).GetTypeInfo().Assembly.GetManifestResourceStream("MyGoogleMaps.gasstation.png");
                     double lat = item.Geometry.location.lat;
                     double longi = item.Geometry.location.lng;
 

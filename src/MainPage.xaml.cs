@@ -268,10 +268,6 @@ namespace MyGoogleMaps
             positionLong = position.Longitude;
 
             System.Reflection.Assembly assm1 = System.Reflection.IntrospectionExtensions.GetTypeInfo(typeof(MainPage)).Assembly;
-            System.IO.Stream streamLorneren = assm1.GetManifestResourceStream("MyGoogleMaps.hondalogo.png");
-            System.IO.Stream streamPosko = assm1.GetManifestResourceStream("MyGoogleMaps.poskologo.png");
-            System.IO.Stream streamLorneren24 = assm1.GetManifestResourceStream("MyGoogleMaps.lorneren24.png");
-
             int x = 0;
 
             allList.Clear();
@@ -280,6 +276,11 @@ namespace MyGoogleMaps
 
             foreach (var obj in All)
             {
+                // Each pin gets streams of its own: drawing an icon reads its stream to the end.
+                System.IO.Stream streamLorneren = assm1.GetManifestResourceStream("MyGoogleMaps.hondalogo.png");
+                System.IO.Stream streamPosko = assm1.GetManifestResourceStream("MyGoogleMaps.poskologo.png");
+                System.IO.Stream streamLorneren24 = assm1.GetManifestResourceStream("MyGoogleMaps.lorneren24.png");
+
                 var det = new DealerDetail();
                 det.NAMA = obj.NAMA;
                 det.KOTA = obj.KOTA;

@@ -27,6 +27,7 @@ public class GasStationTests : AppTest
         var far = Start("at -7.8 110.4");
         far.Run("no");
         Assert.Contains("alert Info: Pom Bensin terdekat tidak ditemukan0 [OK]", far.Run("tab 2"));
+        Assert.DoesNotContain("popup:", far.Run("show"));
     }
 
     [Fact]

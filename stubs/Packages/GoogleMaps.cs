@@ -47,7 +47,14 @@ namespace Xamarin.Forms.GoogleMaps
 
     public static class BitmapDescriptorFactory
     {
-        public static BitmapDescriptor FromStream(Stream stream) => new BitmapDescriptor { Stream = stream };
+        /// <summary>A renderer reads the stream once, from where it stands to its end, to draw the
+        /// icon; this reads it here and keeps what it read.</summary>
+        public static BitmapDescriptor FromStream(Stream stream)
+        {
+            var image = new MemoryStream();
+            stream.CopyTo(image);
+            return new BitmapDescriptor { Stream = image };
+        }
     }
 
     public class Pin
