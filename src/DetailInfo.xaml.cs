@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 using System.IO;
 using System.Threading.Tasks;
@@ -150,7 +151,7 @@ namespace MyGoogleMaps
             {
                 Text = "Check my location",
                 Title = "My location",
-                Url = "https://www.google.com/maps/place/"+mylat + ","+ mylong
+                Url = "https://www.google.com/maps/place/"+mylat.ToString(CultureInfo.InvariantCulture) + ","+ mylong.ToString(CultureInfo.InvariantCulture)
             }); 
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Extensions;
@@ -223,8 +224,8 @@ namespace MyGoogleMaps
                     // Here INDEX holds the number of the pass, not the record's position.
                     det.INDEX = index;
 
-                    double lat = Double.Parse(obj.LAT);
-                    double lng = Double.Parse(obj.LNG);
+                    double lat = Double.Parse(obj.LAT, CultureInfo.InvariantCulture);
+                    double lng = Double.Parse(obj.LNG, CultureInfo.InvariantCulture);
                     double theta = pos.Longitude - lng;
                     // Spherical law of cosines: the central angle between the fix and the record.
                     double dist = Math.Sin(deg2rad(pos.Latitude)) * Math.Sin(deg2rad(lat))
@@ -286,8 +287,8 @@ namespace MyGoogleMaps
                 det.KOTA = obj.KOTA;
                 det.INDEX = x;
 
-                var lat = Double.Parse(obj.LAT);
-                var lng = Double.Parse(obj.LNG);
+                var lat = Double.Parse(obj.LAT, CultureInfo.InvariantCulture);
+                var lng = Double.Parse(obj.LNG, CultureInfo.InvariantCulture);
                 double theta = position.Longitude - lng;
                 double dist = Math.Sin(deg2rad(position.Latitude)) * Math.Sin(deg2rad(lat))
                     + Math.Cos(deg2rad(position.Latitude)) * Math.Cos(deg2rad(lat))
@@ -321,7 +322,7 @@ namespace MyGoogleMaps
                         // the map.
                         FLAG_CALL_BACK = false;
 
-                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT), Double.Parse(obj.LNG), obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
+                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT, CultureInfo.InvariantCulture), Double.Parse(obj.LNG, CultureInfo.InvariantCulture), obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
                     };
                     map.Pins.Add(pin);
                     x++;
@@ -343,7 +344,7 @@ namespace MyGoogleMaps
                     {
                         FLAG_CALL_BACK = false;
 
-                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT), Double.Parse(obj.LNG), obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
+                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT, CultureInfo.InvariantCulture), Double.Parse(obj.LNG, CultureInfo.InvariantCulture), obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
                     };
                     map.Pins.Add(pin);
                     x++;
@@ -365,7 +366,7 @@ namespace MyGoogleMaps
                     {
                         FLAG_CALL_BACK = false;
 
-                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT), Double.Parse(obj.LNG), obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
+                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT, CultureInfo.InvariantCulture), Double.Parse(obj.LNG, CultureInfo.InvariantCulture), obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
                     };
                     map.Pins.Add(pin);
                     x++;
@@ -430,8 +431,8 @@ namespace MyGoogleMaps
             // The row carries no record key, so the record is found again by NAMA. It supplies both
             // phone numbers, as the pin handlers pass them.
             foreach (var c in _realm.All<DealerCategoryWS>().Where(c => c.NAMA == nama)){
-                var lat = Double.Parse(c.LAT);
-                var lng = Double.Parse(c.LNG);
+                var lat = Double.Parse(c.LAT, CultureInfo.InvariantCulture);
+                var lng = Double.Parse(c.LNG, CultureInfo.InvariantCulture);
                 var n = c.NAMA;
                 var nt = c.NO_TELP;
                 var nt2 = c.NO_TELP2;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Plugin.ExternalMaps;
 using Plugin.Messaging;
 using Plugin.Share;
@@ -57,5 +58,25 @@ public class DetailTests : AppTest
         phone.Run("row 4");
         phone.Run("press call3");
         Assert.Equal("directions (Walking) to Bengkel Tiga Putri at -6.14, 106.87", CrossExternalMaps.Current.LastRequest);
+    }
+
+    [Fact]
+    public void CommaDecimalLocaleListsTheDealersAndSharesAPlainLink()
+    {
+        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("id-ID");
+        try
+        {
+            var phone = Start("at -6.2 106.83");
+            phone.Run("no");
+            Assert.Contains("row 1: Dealer Kenari Motor | Jakarta Pusat | 2,2 KM", phone.Run("show"));
+            phone.Run("row 1");
+            Assert.Contains("map: centre -6.18, 106.83, radius 500 m", phone.Run("show"));
+            phone.Run("press Share");
+            Assert.Equal("share My location: Check my location https://www.google.com/maps/place/-6.2,106.83", CrossShare.Current.LastRequest);
+        }
+        finally
+        {
+            CultureInfo.DefaultThreadCurrentCulture = null;
+        }
     }
 }
