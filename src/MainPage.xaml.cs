@@ -277,11 +277,6 @@ namespace MyGoogleMaps
 
             foreach (var obj in All)
             {
-                // Each pin gets streams of its own: drawing an icon reads its stream to the end.
-                System.IO.Stream streamLorneren = assm1.GetManifestResourceStream("MyGoogleMaps.hondalogo.png");
-                System.IO.Stream streamPosko = assm1.GetManifestResourceStream("MyGoogleMaps.poskologo.png");
-                System.IO.Stream streamLorneren24 = assm1.GetManifestResourceStream("MyGoogleMaps.lorneren24.png");
-
                 var det = new DealerDetail();
                 det.NAMA = obj.NAMA;
                 det.KOTA = obj.KOTA;
@@ -301,7 +296,8 @@ namespace MyGoogleMaps
 
                 // KODE_MD picks the pin icon: "0600" gets the posko logo, "0700" the lorneren24
                 // logo, and any other code the hondalogo image. Every record gets a pin; only
-                // those within 10 km are listed.
+                // those within 10 km are listed. Each pin opens a stream of its own, as drawing an
+                // icon reads its stream to the end.
                 if(obj.KODE_MD.Equals("0600")){
                     var pin = new Pin
                     {
@@ -309,7 +305,7 @@ namespace MyGoogleMaps
                         Label = obj.NAMA,
                         Address = obj.ALAMAT,
                         Position = new Position(lat, lng),
-                        Icon = BitmapDescriptorFactory.FromStream(streamPosko)
+                        Icon = BitmapDescriptorFactory.FromStream(assm1.GetManifestResourceStream("MyGoogleMaps.poskologo.png"))
                     };
 
                     if(dist <= 10){
@@ -322,7 +318,7 @@ namespace MyGoogleMaps
                         // the map.
                         FLAG_CALL_BACK = false;
 
-                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT, CultureInfo.InvariantCulture), Double.Parse(obj.LNG, CultureInfo.InvariantCulture), obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
+                        Navigation.PushAsync(new DetailInfo(lat, lng, obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
                     };
                     map.Pins.Add(pin);
                     x++;
@@ -333,7 +329,7 @@ namespace MyGoogleMaps
                         Label = obj.NAMA,
                         Address = obj.ALAMAT,
                         Position = new Position(lat, lng),
-                        Icon = BitmapDescriptorFactory.FromStream(streamLorneren24)
+                        Icon = BitmapDescriptorFactory.FromStream(assm1.GetManifestResourceStream("MyGoogleMaps.lorneren24.png"))
                     };
 
                     if(dist <= 10){
@@ -344,7 +340,7 @@ namespace MyGoogleMaps
                     {
                         FLAG_CALL_BACK = false;
 
-                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT, CultureInfo.InvariantCulture), Double.Parse(obj.LNG, CultureInfo.InvariantCulture), obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
+                        Navigation.PushAsync(new DetailInfo(lat, lng, obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
                     };
                     map.Pins.Add(pin);
                     x++;
@@ -355,7 +351,7 @@ namespace MyGoogleMaps
                         Label = obj.NAMA,
                         Address = obj.ALAMAT,
                         Position = new Position(lat, lng),
-                        Icon = BitmapDescriptorFactory.FromStream(streamLorneren)
+                        Icon = BitmapDescriptorFactory.FromStream(assm1.GetManifestResourceStream("MyGoogleMaps.hondalogo.png"))
                     };
 
                     if(dist <= 10){
@@ -366,7 +362,7 @@ namespace MyGoogleMaps
                     {
                         FLAG_CALL_BACK = false;
 
-                        Navigation.PushAsync(new DetailInfo(Double.Parse(obj.LAT, CultureInfo.InvariantCulture), Double.Parse(obj.LNG, CultureInfo.InvariantCulture), obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
+                        Navigation.PushAsync(new DetailInfo(lat, lng, obj.NAMA, obj.NO_TELP, obj.NO_TELP2, obj.ALAMAT, positionLat, positionLong, obj.KODE_MD));
                     };
                     map.Pins.Add(pin);
                     x++;
