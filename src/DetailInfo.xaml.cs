@@ -53,11 +53,11 @@ namespace MyGoogleMaps
             if (nodealer == "") { call1.IsVisible = false; call3.IsVisible = true; }
             if (nodealer2 == "") { call2.IsVisible = false; call4.IsVisible = true; }
             if (nodealer == "" && nodealer2 == "") { call1.IsVisible = false; call2.IsVisible = false; call3.IsVisible = true; call4.IsVisible = true; }
-            var assembly_ = typeof(MainPage).GetTypeInfo().Assembly;
+            var assembly = typeof(MainPage).GetTypeInfo().Assembly;
             // The names must match the embedded resource names exactly. GetManifestResourceStream
             // returns null when no resource has that name.
-            Stream lornerenLogo = assembly_.GetManifestResourceStream("MyGoogleMaps.hondalogo.png");
-            Stream poskoLogo = assembly_.GetManifestResourceStream("MyGoogleMaps.poskologo.png");
+            Stream lornerenLogo = assembly.GetManifestResourceStream("MyGoogleMaps.hondalogo.png");
+            Stream poskoLogo = assembly.GetManifestResourceStream("MyGoogleMaps.poskologo.png");
             map.MyLocationEnabled = true;
             map.UiSettings.MyLocationButtonEnabled = true;
             NamaDealer.Text = namadealer;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Extensions;
 using Realms;
@@ -268,7 +269,7 @@ namespace MyGoogleMaps
             positionLat = position.Latitude;
             positionLong = position.Longitude;
 
-            System.Reflection.Assembly assm1 = System.Reflection.IntrospectionExtensions.GetTypeInfo(typeof(MainPage)).Assembly;
+            var assembly = typeof(MainPage).GetTypeInfo().Assembly;
             int x = 0;
 
             allList.Clear();
@@ -305,7 +306,7 @@ namespace MyGoogleMaps
                         Label = obj.NAMA,
                         Address = obj.ALAMAT,
                         Position = new Position(lat, lng),
-                        Icon = BitmapDescriptorFactory.FromStream(assm1.GetManifestResourceStream("MyGoogleMaps.poskologo.png"))
+                        Icon = BitmapDescriptorFactory.FromStream(assembly.GetManifestResourceStream("MyGoogleMaps.poskologo.png"))
                     };
 
                     if(dist <= 10){
@@ -329,7 +330,7 @@ namespace MyGoogleMaps
                         Label = obj.NAMA,
                         Address = obj.ALAMAT,
                         Position = new Position(lat, lng),
-                        Icon = BitmapDescriptorFactory.FromStream(assm1.GetManifestResourceStream("MyGoogleMaps.lorneren24.png"))
+                        Icon = BitmapDescriptorFactory.FromStream(assembly.GetManifestResourceStream("MyGoogleMaps.lorneren24.png"))
                     };
 
                     if(dist <= 10){
@@ -351,7 +352,7 @@ namespace MyGoogleMaps
                         Label = obj.NAMA,
                         Address = obj.ALAMAT,
                         Position = new Position(lat, lng),
-                        Icon = BitmapDescriptorFactory.FromStream(assm1.GetManifestResourceStream("MyGoogleMaps.hondalogo.png"))
+                        Icon = BitmapDescriptorFactory.FromStream(assembly.GetManifestResourceStream("MyGoogleMaps.hondalogo.png"))
                     };
 
                     if(dist <= 10){
