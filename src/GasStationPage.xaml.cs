@@ -31,7 +31,7 @@ namespace MyGoogleMaps
             maptype.Add(MapType.Street);
             mapGS.MyLocationEnabled = true;
             mapGS.UiSettings.MyLocationButtonEnabled = true;
-            mapGS.MoveToRegion(MapSpan.FromCenterAndRadius(new global::Xamarin.Forms.GoogleMaps.Position(-6.175297, 106.827145), Xamarin.Forms.GoogleMaps.Distance.FromMiles(3)), true);
+            mapGS.MoveToRegion(MapSpan.FromCenterAndRadius(new Xamarin.Forms.GoogleMaps.Position(-6.175297, 106.827145), Xamarin.Forms.GoogleMaps.Distance.FromMiles(3)), true);
             loadingPageMaps = new LoadingPopupPage();
         }
 
@@ -51,7 +51,7 @@ namespace MyGoogleMaps
                     if (FLAG_CALL_BACK)
                     {
                         FLAG_CALL_BACK = false;
-                        mapGS.MoveToRegion(MapSpan.FromCenterAndRadius(new global::Xamarin.Forms.GoogleMaps.Position(position.Latitude, position.Longitude), Xamarin.Forms.GoogleMaps.Distance.FromMiles(3)), true);
+                        mapGS.MoveToRegion(MapSpan.FromCenterAndRadius(new Xamarin.Forms.GoogleMaps.Position(position.Latitude, position.Longitude), Xamarin.Forms.GoogleMaps.Distance.FromMiles(3)), true);
 
                         Device.BeginInvokeOnMainThread(() => {
                             this.Navigation.PushPopupAsync(loadingPageMaps, true);
@@ -195,7 +195,7 @@ namespace MyGoogleMaps
                 lat = itemlist.lat;
                 lng = itemlist.lng;
 
-                mapGS.MoveToRegion(MapSpan.FromCenterAndRadius(new global::Xamarin.Forms.GoogleMaps.Position(lat, lng), Xamarin.Forms.GoogleMaps.Distance.FromMeters(500)), true);
+                mapGS.MoveToRegion(MapSpan.FromCenterAndRadius(new Xamarin.Forms.GoogleMaps.Position(lat, lng), Xamarin.Forms.GoogleMaps.Distance.FromMeters(500)), true);
                 // Pins are added in the same order INDEX is assigned, so INDEX also locates the
                 // station's pin even though the list is shown sorted by KM.
                 mapGS.SelectedPin = mapGS.Pins[index];
