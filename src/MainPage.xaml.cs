@@ -58,18 +58,18 @@ namespace MyGoogleMaps
                     SchemaVersion = 1,
                     MigrationCallback = (migration, oldSchemaVersion) =>
                     {
-                        var newAccounts = migration.NewRealm.All<DealerCategoryWS>();
-                        var oldAccounts = migration.OldRealm.All("DealerCategoryWS");
+                        var newDealers = migration.NewRealm.All<DealerCategoryWS>();
+                        var oldDealers = migration.OldRealm.All("DealerCategoryWS");
                         // Old and new records are paired by position. Nothing is copied from the
                         // old record; only the phone fields are filled.
-                        for (var i = 0; i < newAccounts.Count(); i++)
+                        for (var i = 0; i < newDealers.Count(); i++)
                         {
-                            var oldAccount = oldAccounts.ElementAt(i);
-                            var newAccount = newAccounts.ElementAt(i);
+                            var oldDealer = oldDealers.ElementAt(i);
+                            var newDealer = newDealers.ElementAt(i);
                             if (oldSchemaVersion < 1)
                             {
-                                newAccount.NO_TELP = "";
-                                newAccount.NO_TELP2 = "";
+                                newDealer.NO_TELP = "";
+                                newDealer.NO_TELP2 = "";
                             }
                         }
                     }
