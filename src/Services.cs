@@ -61,20 +61,20 @@ namespace MyGoogleMaps
 
                             for (int i = 0; i < mapsModels.listDealer.Count; i++)
                             {
-                                DealerCategoryWS dummy = new DealerCategoryWS();
+                                DealerCategoryWS dealer = new DealerCategoryWS();
                                 // Only NAMA gets the "u0026" to "&" repair.
-                                dummy.NAMA = mapsModels.listDealer[i].NAMA.Replace("u0026", "&");
-                                dummy.KOTA = mapsModels.listDealer[i].KOTA;
-                                dummy.ALAMAT = mapsModels.listDealer[i].ALAMAT;
-                                dummy.LAT = mapsModels.listDealer[i].LAT;
-                                dummy.LNG = mapsModels.listDealer[i].LNG;
-                                dummy.KODE_MD = mapsModels.listDealer[i].KODE_MD;
-                                dummy.NO_TELP = mapsModels.listDealer[i].NO_TELP;
-                                dummy.NO_TELP2 = mapsModels.listDealer[i].NO_TELP2;
+                                dealer.NAMA = mapsModels.listDealer[i].NAMA.Replace("u0026", "&");
+                                dealer.KOTA = mapsModels.listDealer[i].KOTA;
+                                dealer.ALAMAT = mapsModels.listDealer[i].ALAMAT;
+                                dealer.LAT = mapsModels.listDealer[i].LAT;
+                                dealer.LNG = mapsModels.listDealer[i].LNG;
+                                dealer.KODE_MD = mapsModels.listDealer[i].KODE_MD;
+                                dealer.NO_TELP = mapsModels.listDealer[i].NO_TELP;
+                                dealer.NO_TELP2 = mapsModels.listDealer[i].NO_TELP2;
 
                                 // Each dealer goes in its own write, so a failure midway keeps the
                                 // records already added.
-                                realm.Write(() => realm.Add(dummy));
+                                realm.Write(() => realm.Add(dealer));
                             }
                             resultLoad = "OK";
                         }
@@ -122,13 +122,13 @@ namespace MyGoogleMaps
                         res = JsonConvert.DeserializeObject<VersionModels>(json);
                         versionModels = res;
 
-                        VersionWS dummy = new VersionWS();
+                        VersionWS latest = new VersionWS();
 
                         // Each pass overwrites, so the last entry wins.
                         for (int i = 0; i < versionModels.version.Count; i++)
                         {
-                            dummy.VERSION_NAME = versionModels.version[i].VERSION_NAME;
-                            resultVersion = dummy.VERSION_NAME;
+                            latest.VERSION_NAME = versionModels.version[i].VERSION_NAME;
+                            resultVersion = latest.VERSION_NAME;
                         }
                     }
                 }
