@@ -31,11 +31,11 @@ namespace MyGoogleMaps.Helper
             String rankby = "distance";
             // Goes into the URL unescaped, so it must be a plain place type.
             String type = input;
-            var inputLng = "location=" + position +
+            var query = "location=" + position +
                 "&rankby=" + rankby +
                 "&type=" + type;
 
-            var response = await httpProvider.FetchPostContentAsync(GoogleNearbyUrl, inputLng).ConfigureAwait(false);
+            var response = await httpProvider.FetchPostContentAsync(GoogleNearbyUrl, query).ConfigureAwait(false);
 
             var results = new Results();
             results = JsonConvert.DeserializeObject<Results>(response);
